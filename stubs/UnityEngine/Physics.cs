@@ -75,6 +75,7 @@ namespace UnityEngine
 		internal static void Step()
 		{
 			float dt = Time.fixedDeltaTime;
+			BoxCollider2D[] boxes = Boxes();
 			foreach (Rigidbody2D body in Object.FindObjectsOfType<Rigidbody2D>())
 			{
 				body.velocity = (body.velocity + gravity * (body.gravityScale * dt)) * (1f / (1f + dt * body.drag));
@@ -84,14 +85,13 @@ namespace UnityEngine
 				{
 					continue;
 				}
-				foreach (BoxCollider2D floor in Boxes().Where(f => !f.isTrigger && f.GetComponent<Rigidbody2D>() == null && box.Overlaps(f)))
+				foreach (BoxCollider2D floor in boxes.Where(f => !f.isTrigger && f.GetComponent<Rigidbody2D>() == null && box.Overlaps(f)))
 				{
 					Vector3 p = body.transform.position;
 					body.transform.position = new Vector3(p.x, floor.transform.position.y + (floor.size.y + box.size.y) / 2, p.z);
 					body.velocity = new Vector2(body.velocity.x, 0f);
 				}
 			}
-			BoxCollider2D[] boxes = Boxes();
 			HashSet<(BoxCollider2D, BoxCollider2D)> now = new HashSet<(BoxCollider2D, BoxCollider2D)>();
 			for (int i = 0; i < boxes.Length; i++)
 			{
