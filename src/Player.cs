@@ -70,6 +70,7 @@ public class Player : MonoBehaviour {
 	public void Respawn() {
 		isDying = false;
 		transform.position = respawnPoint;
+		GetComponent<Rigidbody2D>().velocity = Vector2.zero;
 		GetComponent<Collider2D>().enabled = true;
 		GetComponent<Animator>().SetTrigger("Respawn");
 	}

@@ -122,6 +122,11 @@ public class GameTests
 	{
 		Assert.Contains("dying=yes", Play("left 20"));
 		Assert.Equal(1, Count("death (Player)"));
+		while (Game.player.GetComponent<Player>().isDying)
+		{
+			Play("1");
+		}
+		Assert.Equal(Vector2.zero, Game.player.GetComponent<Rigidbody2D>().velocity);
 		Assert.Contains("player=(-100,-52) facing=left dying=no", Play("60"));
 	}
 
