@@ -122,7 +122,7 @@ public class GameTests
 	{
 		Assert.Contains("dying=yes", Play("left 20"));
 		Assert.Equal(1, Count("death (Player)"));
-		while (Game.player.GetComponent<Player>().isDying)
+		for (int frame = 0; frame < 120 && Game.player.GetComponent<Player>().isDying; frame++)
 		{
 			Play("1");
 		}
