@@ -127,7 +127,7 @@ public class PlayerControl : MonoBehaviour {
 			if (gameStats.Bullets > 0) {
 				gameStats.Bullets--;
 
-				GameObject bullet = (GameObject)Instantiate(bulletShot);
+				GameObject bullet = Instantiate(bulletShot);
 				bullet.transform.position = transform.position + (facingRight ? new Vector3(14f, -1.5f, 0f) : new Vector3(-14f, -1.5f, 0f));
 				bullet.GetComponent<Rigidbody2D>().AddForce(Vector2.right * bulletSpeed * (facingRight ? 1f : -1f), ForceMode2D.Impulse);
 				bullet.GetComponent<Bullet>().player = player;

@@ -34,7 +34,7 @@ public class Bullet : MonoBehaviour
 		GetComponent<Rigidbody2D>().velocity = Vector2.zero;
 		Destroy(gameObject, audioSrc.clip.length + 0.1f);
 		audioSrc.Play();
-		GameObject impact = (GameObject)Instantiate(impactPrefab, transform);
+		GameObject impact = Instantiate(impactPrefab, transform);
 		Destroy(impact, impactLife);
 	}
 
